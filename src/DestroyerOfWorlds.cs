@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyerOfWorlds : MonoBehaviour {
+
+
+    public void becomeDeath()
+    {
+        // Removes the whole object this is on, not just the component.
+        Destroy(gameObject);
+    }
+}

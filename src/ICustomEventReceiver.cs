@@ -1,0 +1,10 @@
+/// <summary>
+/// Contract for objects that react to named custom events.
+/// </summary>
+public interface ICustomEventReceiver {
+    void CheckForIllegalCustomEvents();
+    void ReceiveEvent(string customEventName);
+    bool SubscribesToEvent(string customEventName);
+    void RegisterReceiver();
+    void UnregisterReceiver();
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Read-only view of one finished test: outcome, output and timing.
+/// </summary>
+public interface ITestResult {
+    UnityTest.TestResultState ResultState { get; }
+    string Message { get; }
+    string Logs { get; }
+    bool Executed { get; }
+    string Name { get; }
+    string FullName { get; }
+    string Id { get; }
+    bool IsSuccess { get; }
+    double Duration { get; }
+    string StackTrace { get; }
+}
