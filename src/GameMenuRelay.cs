@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dalrovik.Platform.Ads;
 using Dalrovik.Platform.Core;
-using Dalrovik.Platform.Coroutines;
+using Guts.Coroutines;
 using Dalrovik.Platform.Social;
 using Dalrovik.Platform.UI;
 
@@ -219,7 +219,7 @@ public class GameMenuRelay : MonoBehaviour {
 
     private IEnumerator _ViewEmailShare()
     {
-        yield return new TimeRoutine(0.2f);
+        yield return new WaitForTime(0.2f);
         will_show_social_feature = false;
         yield return LifeCycleManager.ViewEmailShare();
     }

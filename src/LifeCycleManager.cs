@@ -10,7 +10,7 @@ using Dalrovik.Platform.Analytics;
 using Dalrovik.Platform.Ads;
 using Dalrovik.Platform.UI;
 using Dalrovik.Platform.Social;
-using Dalrovik.Platform.Coroutines;
+using Guts.Coroutines;
 using Dalrovik.Platform.Notification;
 
 public class LifeCycleManager : MonoBehaviour
@@ -42,6 +42,7 @@ public class LifeCycleManager : MonoBehaviour
 		ServiceRegistry.RegisterService<IUIService> (new UIService ());
 		ServiceRegistry.RegisterService<INotificationService> (new NotificationService ());
         ServiceRegistry.RegisterService<IGoogleGameService>(new GoogleGameService());
+		ServiceRegistry.RegisterService<IGameCenterService> (new GameCenterService ());
 	}
 	
 	void Start ()

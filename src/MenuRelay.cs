@@ -82,7 +82,7 @@ public class MenuRelay : MonoBehaviour {
 		// faded in before the scene changes.
 		fader.SetOnFinished (() => tweeningFinished = true);
 		fader.enabled = true;
-		yield return new Dalrovik.Platform.Coroutines.PredicateRoutine(() => tweeningFinished);
+		yield return new Guts.Coroutines.WaitForPredicate(() => tweeningFinished);
 		hideBackgroundLayers();
 		m_main_menu.SetActive(false);
 		m_options_menu.SetActive(false);
@@ -101,14 +101,14 @@ public class MenuRelay : MonoBehaviour {
 		fader.from = 1.0f;
 		fader.to = 0.0f;
 		
-		yield return new Dalrovik.Platform.Coroutines.TimeRoutine(0.1f);
+		yield return new Guts.Coroutines.WaitForTime(0.1f);
 		
 		// Reusing the flag needs it cleared before the second run of the same finish callback.
 		tweeningFinished = false;
 		fader.ResetToBeginning ();
 		fader.enabled = true;
 		
-		yield return new Dalrovik.Platform.Coroutines.PredicateRoutine(() => tweeningFinished);
+		yield return new Guts.Coroutines.WaitForPredicate(() => tweeningFinished);
 		
 		// The menu base was kept only for the fade and is removed once it ends.
 		Destroy(m_menu_base);
@@ -249,7 +249,7 @@ public class MenuRelay : MonoBehaviour {
 			
 			yield return challenges;
 			
-			// Only active score challenges issued by others are counted. A failed request stores 0
+			// Only pending score challenges issued by others are counted. A failed request stores 0
 			// and hides the badge.
 			int challengeCount = 0;
 			
@@ -259,7 +259,7 @@ public class MenuRelay : MonoBehaviour {
 				{
 					foreach(Dalrovik.Platform.GameCenter.ScoreChallenge challenge in challenges.Value.Item2)
 					{
-						if(challenge.Issuer == Dalrovik.Platform.GameCenter.ChallengeIssuer.Them && challenge.State == Dalrovik.Platform.GameCenter.ChallengeState.Active)
+						if(challenge.Issuer == Dalrovik.Platform.GameCenter.ChallengeIssuer.Them && challenge.State == Dalrovik.Platform.GameCenter.ChallengeState.Pending)
 							++challengeCount;
 					}
 				}

@@ -1,0 +1,10 @@
+namespace Dalrovik.Platform.Facebook
+{
+    public sealed class Person : Social.Person
+    {
+    }
+
+    public class StoryParameters
+    {
+    }
+}
