@@ -1,0 +1,156 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Guts.Coroutines;
+using UnityEngine;
+using Xunit;
+
+// The first commit's behaviours and libraries run on the engine stand-in's frames, scenes and physics.
+public class EngineTests
+{
+	public class TriggerLog : MonoBehaviour
+	{
+		public List<string> hits = new List<string>();
+		void OnTriggerEnter(Collider other) { hits.Add(other.name); }
+	}
+
+	static GameObject Ball(Vector3 at)
+	{
+		GameObject ball = new GameObject("ball", typeof(Rigidbody), typeof(SphereCollider), typeof(BallBehavior));
+		ball.transform.position = at;
+		return ball;
+	}
+
+	[Fact]
+	public void BallReclaimEasesToTheLaunchPointAndTagsItReady()
+	{
+		Host.Reset();
+		GameObject ball = Ball(new Vector3(0f, -1f, 0f));
+		ball.rigidbody.isKinematic = true;
+		ball.rigidbody.constraints = RigidbodyConstraints.FreezePositionZ;
+		ball.GetComponent<BallBehavior>().reclaim(new Vector3(0f, 0f, 5f));
+		Host.Run(0.1f);
+		Assert.Equal("Untagged", ball.tag);
+		Assert.True(ball.transform.position.z > 1f && ball.transform.position.z < 5f);
+		Host.Run(0.5f);
+		Assert.Equal("ReadyBall", ball.tag);
+		Assert.Equal(new Vector3(0f, 0f, 5f), ball.transform.position);
+		Assert.Equal(RigidbodyConstraints.None, ball.rigidbody.constraints);
+	}
+
+	[Fact]
+	public void CoroutinesComponentStepsRoutinesAcrossFramesAndWaitsForAnAsyncLoad()
+	{
+		Host.Reset();
+		Host.RegisterScene("Next", () => new GameObject("next"));
+		GameObject holder = new GameObject("Coroutines", typeof(Coroutines));
+		Object.DontDestroyOnLoad(holder);
+		var log = new List<string>();
+		AsyncOperation op = null;
+		IEnumerator Routine()
+		{
+			log.Add("start " + Time.frameCount);
+			yield return new WaitForTime(0.1f);
+			log.Add("time " + Time.frameCount);
+			yield return new WaitForFrames(3);
+			log.Add("frames " + Time.frameCount);
+			op = Application.LoadLevelAsync("Next");
+			op.allowSceneActivation = false;
+			yield return op;
+			log.Add("loaded " + Application.loadedLevelName);
+		}
+		IRoutine routine = holder.GetComponent<Coroutines>().Add(Routine());
+		Assert.Equal(new[] { "start 0" }, log);
+		Host.Run(0.05f);
+		Assert.Single(log);
+		Host.Run(0.15f);
+		Assert.Equal(3, log.Count);
+		int timeFrame = int.Parse(log[1].Split(' ')[1]), framesFrame = int.Parse(log[2].Split(' ')[1]);
+		Assert.InRange(timeFrame, 5, 8);
+		Assert.Equal(timeFrame + 3, framesFrame);
+		Host.Run(0.5f);
+		Assert.Equal(3, log.Count);
+		Assert.False(op.isDone);
+		op.allowSceneActivation = true;
+		Host.Run(2f / 60f);
+		Assert.Equal("loaded Next", log[3]);
+		Assert.True(routine.Done);
+		Assert.True(holder);
+	}
+
+	[Fact]
+	public void UserdataStorageSurvivesARestartWithTheSamePrefsFile()
+	{
+		string file = Path.GetTempFileName();
+		try
+		{
+			Host.Reset(file);
+			Assert.True(UserdataStorage.isFirstStartup());
+			UserdataStorage.setHighScore(7, "Game-Easy");
+			UserdataStorage.setSoundVolume(0.25f);
+			UserdataStorage.setLastChosenLevel("Game-Zombie");
+			Host.Reset(file);
+			Assert.False(UserdataStorage.isFirstStartup());
+			Assert.Equal(7, UserdataStorage.getHighScore("Game-Easy"));
+			Assert.Equal(0.25f, UserdataStorage.getSoundVolume());
+			Assert.Equal("Game-Zombie", UserdataStorage.getLastChosenLevel());
+			Host.Reset();
+			Assert.Equal(0, UserdataStorage.getHighScore("Game-Easy"));
+		}
+		finally { File.Delete(file); }
+	}
+
+	[Fact]
+	public void LoadLevelKeepsDontDestroyOnLoadObjectsAndDestroysTheRest()
+	{
+		Host.Reset();
+		GameObject kept = null, doomed = null, child = null;
+		Host.RegisterScene("A", () =>
+		{
+			kept = new GameObject("kept", typeof(Coroutines));
+			Object.DontDestroyOnLoad(kept);
+			doomed = new GameObject("doomed", typeof(Coroutines));
+			child = new GameObject("child");
+			child.transform.parent = doomed.transform;
+		});
+		Host.RegisterScene("B", () => new GameObject("fresh"));
+		Host.LoadScene("A");
+		Host.Frame();
+		IRoutine keptRoutine = kept.GetComponent<Coroutines>().Add(new WaitForPredicate(() => false));
+		IRoutine doomedRoutine = doomed.GetComponent<Coroutines>().Add(new WaitForPredicate(() => false));
+		Application.LoadLevel("B");
+		Assert.Equal("A", Application.loadedLevelName);
+		Host.Frame();
+		Assert.Equal("B", Application.loadedLevelName);
+		Assert.True(GameObject.Find("kept") == kept && GameObject.Find("fresh") != null);
+		Assert.True(doomed == null && child == null && GameObject.Find("doomed") == null);
+		Assert.True(doomedRoutine.Done); // Coroutines.OnDestroy killed it
+		Assert.False(keptRoutine.Done);
+	}
+
+	[Fact]
+	public void ShotBallHitsTheHoopThenEntersTheFloorTriggerOnce()
+	{
+		Host.Reset();
+		GameObject hoop = new GameObject("hoop", typeof(BoxCollider));
+		hoop.tag = "Hoop";
+		hoop.transform.position = new Vector3(0f, -1.5f, 0f);
+		hoop.transform.localScale = new Vector3(10f, 0.2f, 10f);
+		GameObject floor = new GameObject("floor", typeof(BoxCollider), typeof(TriggerLog));
+		floor.GetComponent<BoxCollider>().isTrigger = true;
+		floor.transform.position = new Vector3(0f, -4f, 0f);
+		floor.transform.localScale = new Vector3(10f, 1f, 10f);
+		GameObject ball = Ball(Vector3.zero);
+		ball.rigidbody.velocity = new Vector3(0f, 2f, 1f);
+		ball.GetComponent<BallBehavior>().setWind(0.2f);
+		Host.Run(0.5f);
+		Assert.Equal(RigidbodyConstraints.None, ball.rigidbody.constraints);
+		Host.Run(0.5f);
+		Assert.Equal(RigidbodyConstraints.FreezePositionZ, ball.rigidbody.constraints);
+		float z = ball.transform.position.z;
+		Host.Run(1f);
+		Assert.Equal(new List<string> { "ball" }, floor.GetComponent<TriggerLog>().hits);
+		Assert.True(ball.transform.position.x > 0f && ball.transform.position.y < -3f);
+		Assert.Equal(z, ball.transform.position.z);
+	}
+}
