@@ -26,7 +26,10 @@ public static class Program
 		{
 			Run(line);
 		}
-		Host.Broadcast("OnApplicationQuit");
+		if (!quit)
+		{
+			Host.Broadcast("OnApplicationQuit");
+		}
 	}
 
 	public static void Run(string line)
@@ -60,6 +63,7 @@ public static class Program
 				Host.Broadcast("OnApplicationPause", words[0] == "pause");
 				break;
 			case "quit":
+				Host.Broadcast("OnApplicationQuit");
 				quit = true;
 				break;
 			case "show":
