@@ -291,7 +291,11 @@ public static class Scenes
 	static GameObject BuildZombie(string name)
 	{
 		GameObject zombie = Make(name, null);
-		Clips(zombie, "shamble", "lurch");
+		// Clips last a while, as art's do, so a played one can be seen running.
+		foreach (AnimationState state in Clips(zombie, "shamble", "lurch"))
+		{
+			state.clip.length = 2f;
+		}
 		Make("zombie", zombie).AddComponent<Animator>();
 		return zombie;
 	}
@@ -354,7 +358,7 @@ public static class Scenes
 		manager.m_wind_particles = wind;
 
 		GameObject scenery = Make("scenery", null, 0f, 0f, 20f);
-		Clips(scenery, "sway");
+		Clips(scenery, "sway").clip.length = 4f;
 		scenery.AddComponent<RandomAnimationOffset>();
 		Make("bird", null, -5f, 8f, 15f).AddComponent<DestroyerOfWorlds>();
 

@@ -172,7 +172,8 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material mat;
-		bool own;
+		// Not carried by Instantiate: a clone's first read of material makes its own copy.
+		[NonSerialized] bool own;
 
 		public Material sharedMaterial { get { return mat; } set { mat = value; own = false; } }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
 			Input.Reset();
 			Physics.Reset();
 			SetScreen(1080, 1920);
+			SystemInfo.model = null;
 			PlayerPrefs.Open(prefsFile);
 		}
 
@@ -40,6 +41,9 @@ namespace UnityEngine
 			Screen.w = width;
 			Screen.h = height;
 		}
+
+		// What SystemInfo.deviceModel answers (null: the stand-in device).
+		public static void SetDeviceModel(string model) { SystemInfo.model = model; }
 
 		public static void SetTouch(Vector2? position) { Input.SetTouch(position); }
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }

@@ -57,7 +57,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceModel { get { return "Stand-in device"; } }
+		internal static string model;
+		public static string deviceModel { get { return model ?? "Stand-in device"; } }
 	}
 
 	public static class Debug
