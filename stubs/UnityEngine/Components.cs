@@ -116,9 +116,7 @@ namespace UnityEngine
 		List<Particle> live = new List<Particle>();
 
 		public bool isPlaying { get { return playing; } }
-		public int particleCount { get { return live.Count; } }
 		public void Play() { awake = playing = true; }
-		public void Stop() { awake = true; playing = false; }
 
 		public int GetParticles(Particle[] particles)
 		{
@@ -164,7 +162,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh m;
-		public Mesh sharedMesh { get { return m; } set { m = value; } }
 		public Mesh mesh { get { return m ?? (m = new Mesh()); } set { m = value; } }
 	}
 

@@ -64,7 +64,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
@@ -98,7 +97,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 
 		public static void Save()
 		{
@@ -113,7 +111,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 	}
 
@@ -124,7 +121,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> down = new HashSet<KeyCode>(), next = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static int touchCount { get { return touchList.Length; } }
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
