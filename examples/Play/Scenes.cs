@@ -120,7 +120,7 @@ public static class Scenes
 		GameObject main = Make("main_menu", root);
 		Clips(main, "mainMenu_out");
 		relay.m_main_menu = main;
-		Label("title", main, "Hoops", 400f);
+		Label("title", main, "Basketball", 400f);
 
 		GameObject view = Make("level_scrollview", main);
 		view.AddComponent<UIPanel>();

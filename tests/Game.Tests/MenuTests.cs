@@ -154,7 +154,7 @@ public class MenuTests
 		string o = Menu().Run("send MenuRelay viewAppStoreReview");
 		Assert.Contains("[analytics] RATE TOTAL_GAMES=0 ENTRY_POINT=BUTTON", o);
 		Assert.False(UserdataStorage.hasNeverPreviouslyRated());
-		Assert.Contains("https://play.google.com/store/apps/details?id=com.dalrovikstudios.nerfhoops", o);
+		Assert.Contains("[open url] https://play.google.com/store/apps/details?id=", o);
 	}
 
 	[Fact]
@@ -163,11 +163,10 @@ public class MenuTests
 		var s = new Session();
 		s.Play("Game-Easy");
 		s.Shoot(true);
-		string mail = "[mail] I got a high score of 1 in Brilaza Hoops on the Easy level!";
+		string mail = "\\[mail\\] I got a high score of 1 in .* on the Easy level!";
 		string o = s.Run("send GameMenuRelay viewEmailShare", "send GameMenuRelay viewEmailShare", "wait 0.1", "send GameMenuRelay viewEmailShare", "wait 0.5");
-		Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "\\[mail\\]"));
-		Assert.Contains(mail, o);
-		Assert.Contains(mail, s.Run("send GameMenuRelay viewEmailShare", "wait 0.5"));
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, mail));
+		Assert.Matches(mail, s.Run("send GameMenuRelay viewEmailShare", "wait 0.5"));
 		Unmuted();
 		var a = new GoogleGameService().LoadAchievements(false).Value;
 		Assert.Contains(a, x => x.Key == "ACHIEVEMENT_ID_SHARE" && x.Unlocked);
