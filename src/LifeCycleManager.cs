@@ -386,10 +386,10 @@ public class LifeCycleManager : MonoBehaviour
 			
 			Debug.Log("UI exists");			
 			PauseAudio();
-			string currentLevel = getFormattedLevelName();
-			// The high score and level name come from the loaded scene, so this expects a game
-			// scene with a name of at least five characters.
-			int hiScore = UserdataStorage.getHighScore (Application.loadedLevelName);
+			string level = UserdataStorage.getLastChosenLevel();
+			if (level == "") level = "Game-Easy";
+			string currentLevel = level.Remove(0,5);
+			int hiScore = UserdataStorage.getHighScore (level);
 			
 			String bitly_link = String.Empty;
 			

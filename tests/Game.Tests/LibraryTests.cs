@@ -256,8 +256,12 @@ public class LibraryTests
 	{
 		public int Pings;
 		[Message] void OnPing(Ping p) { Pings++; }
+		[Message] protected virtual void OnPong(Ping p) { Pings += 10; }
 		void NotAHandler(Ping p) { Pings += 100; }
 	}
+
+	// a private handler of the base class is reached; the override alone runs, once
+	public class Derived : Listener { protected override void OnPong(Ping p) { Pings += 1000; } }
 
 	[Fact]
 	public void MessagesReachHandlersUntilDestroyed()
@@ -267,16 +271,16 @@ public class LibraryTests
 		var bus = root.AddComponent<Bus>();
 		var child = new GameObject("child");
 		child.transform.parent = root.transform;
-		var listener = child.AddComponent<Listener>();
+		var listener = child.AddComponent<Derived>();
 		Loader.StartPrefab(root);
 
 		Assert.Same(bus.Messages, listener.Messages);
 		bus.SendMessage(new Ping());
-		Assert.Equal(1, listener.Pings);
+		Assert.Equal(1001, listener.Pings);
 		UnityEngine.Object.Destroy(child);
 		Host.Frame();
 		listener.SendMessage(new Ping());
-		Assert.Equal(1, listener.Pings);
+		Assert.Equal(1001, listener.Pings);
 		Assert.Null(listener.RunCoroutine(new WaitForPredicate(() => false)));
 	}
 

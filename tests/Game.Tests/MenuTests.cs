@@ -161,9 +161,9 @@ public class MenuTests
 	public void ShareMailsTheHighScoreAndLevelOncePerQuickTaps()
 	{
 		var s = new Session();
-		s.Play("Game-Easy");
+		s.Play("Game-Medium");
 		s.Shoot(true);
-		string mail = "\\[mail\\] I got a high score of 1 in .* on the Easy level!";
+		string mail = "\\[mail\\] I got a high score of 1 in .* on the Medium level!";
 		string o = s.Run("send GameMenuRelay viewEmailShare", "send GameMenuRelay viewEmailShare", "wait 0.1", "send GameMenuRelay viewEmailShare", "wait 0.5");
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, mail));
 		Assert.Matches(mail, s.Run("send GameMenuRelay viewEmailShare", "wait 0.5"));
@@ -171,9 +171,9 @@ public class MenuTests
 		var a = new GoogleGameService().LoadAchievements(false).Value;
 		Assert.Contains(a, x => x.Key == "ACHIEVEMENT_ID_SHARE" && x.Unlocked);
 
-		// From the menu too (its text reads the loaded scene, as the code's comment says).
+		// From the menu too: the level last chosen.
 		s.Run("send GameMenuRelay quitToMenu", "wait 3");
-		Assert.Contains("[mail] I got a high score of ", s.Run("send MenuRelay viewEmailShare", "wait 0.1"));
+		Assert.Matches(mail, s.Run("send MenuRelay viewEmailShare", "wait 0.1"));
 	}
 
 	[Fact]

@@ -29,13 +29,20 @@ namespace Guts.Messages
 			// a handler may add or remove receivers, so deliver to a copy
 			foreach (object receiver in receivers.ToArray())
 			{
-				foreach (MethodInfo m in receiver.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				// private methods of base classes show only on their own type; an override and the
+				// method it overrides share a base definition and are called once
+				HashSet<MethodInfo> called = new HashSet<MethodInfo>();
+				
+				for (Type t = receiver.GetType(); t != null; t = t.BaseType)
 				{
-					ParameterInfo[] p = m.GetParameters();
-					
-					if (p.Length == 1 && p[0].ParameterType.IsInstanceOfType(message) && m.IsDefined(typeof(MessageAttribute), true))
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						m.Invoke(receiver, new object[] { message });
+						ParameterInfo[] p = m.GetParameters();
+						
+						if (p.Length == 1 && p[0].ParameterType.IsInstanceOfType(message) && m.IsDefined(typeof(MessageAttribute), true) && called.Add(m.GetBaseDefinition()))
+						{
+							m.Invoke(receiver, new object[] { message });
+						}
 					}
 				}
 			}
