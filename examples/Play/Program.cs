@@ -3,6 +3,8 @@
 using System;
 using System.Globalization;
 using System.Reflection;
+using Dalrovik.Platform.Core;
+using Dalrovik.Platform.GameCenter;
 using UnityEngine;
 
 public static class Program
@@ -11,13 +13,22 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		string prefs = null;
-		for (int i = 0; i + 1 < args.Length; i += 2)
+		string prefs = null, device = null;
+		int width = 1080, height = 1920;
+		for (int i = 0; i + 1 < args.Length; i++)
 		{
 			if (args[i] == "--prefs") prefs = args[i + 1];
 			else if (args[i] == "--seed") UnityEngine.Random.seed = int.Parse(args[i + 1]);
+			else if (args[i] == "--device") device = args[i + 1];
+			else if (args[i] == "--screen" && i + 2 < args.Length)
+			{
+				width = int.Parse(args[i + 1]);
+				height = int.Parse(args[i + 2]);
+			}
 		}
 		Host.Reset(prefs);
+		Host.SetScreen(width, height);
+		Host.SetDeviceModel(device);
 		Scenes.Register();
 		Host.LoadScene("Splash");
 
@@ -60,7 +71,10 @@ public static class Program
 				break;
 			case "pause":
 			case "resume":
-				Host.Broadcast("OnApplicationPause", words[0] == "pause");
+				Host.Pause(words[0] == "pause");
+				break;
+			case "challenge":
+				Challenge(words[1], words[2]);
 				break;
 			case "quit":
 				Host.Broadcast("OnApplicationQuit");
@@ -73,6 +87,25 @@ public static class Program
 				Console.WriteLine("unknown command: " + words[0]);
 				break;
 		}
+	}
+
+	/// <summary>
+	/// A score challenge on Game Center: ISSUER "them" (another player) or "me"; STATE a ChallengeState
+	/// name such as "pending" or "completed".
+	/// </summary>
+	static void Challenge(string issuer, string state)
+	{
+		GameCenterService gameCenter = ServiceRegistry.GetService<IGameCenterService>() as GameCenterService;
+		if (gameCenter == null)
+		{
+			Console.WriteLine("no Game Center yet");
+			return;
+		}
+		gameCenter.AddChallenge(new ScoreChallenge
+		{
+			Issuer = issuer == "me" ? ChallengeIssuer.Me : ChallengeIssuer.Them,
+			State = (ChallengeState)Enum.Parse(typeof(ChallengeState), state, true),
+		});
 	}
 
 	static float Number(string word)

@@ -319,21 +319,23 @@ public static class Scenes
 		net.AddComponent<InteractiveCloth>();
 		net.AddComponent<ClothRenderer>();
 		MeshNetBehavior mesh = net.AddComponent<MeshNetBehavior>();
+		// The rim, at hoop height, is wide across: the wind leaves an aimed ball up to about a unit to
+		// the side there.
+		float offset = level == "Game-Easy" ? 0.5f : level == "Game-Impossible" ? 1f : 0.75f;
 		mesh.rim_objects = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
 			float angle = Mathf.PI * 0.5f * i;
-			mesh.rim_objects[i] = Make("rim_" + i, net, 0.8f * Mathf.Cos(angle), 1f, 0.8f * Mathf.Sin(angle));
+			mesh.rim_objects[i] = Make("rim_" + i, net, 1.6f * Mathf.Cos(angle), offset, 0.8f * Mathf.Sin(angle));
 			mesh.rim_objects[i].AddComponent<SphereCollider>().radius = 0.1f;
 			mesh.rim_objects[i].tag = "Hoop";
 		}
 		manager.m_net = mesh;
 
-		float offset = level == "Game-Easy" ? 0.5f : level == "Game-Impossible" ? 1f : 0.75f;
 		GameObject hit = Make("hit_sensor", null, 0f, 3f + offset - 0.2f, 10f);
 		BoxCollider hitBox = hit.AddComponent<BoxCollider>();
 		hitBox.isTrigger = true;
-		hitBox.size = new Vector3(1f, 0.4f, 1f);
+		hitBox.size = new Vector3(2f, 0.4f, 1f);
 		HitSensorBehavior sensor = hit.AddComponent<HitSensorBehavior>();
 		sensor.particle_effect = effectPrefab;
 		sensor.particle_offset = new Vector3(0f, -0.5f, 0f);
@@ -341,11 +343,14 @@ public static class Scenes
 		GameObject floor = Make("floor_sensor", null, 0f, -6f, 10f);
 		BoxCollider floorBox = floor.AddComponent<BoxCollider>();
 		floorBox.isTrigger = true;
-		floorBox.size = new Vector3(200f, 1f, 200f);
+		// Wide enough to catch every ball that falls, wherever it lands.
+		floorBox.size = new Vector3(1e5f, 1f, 1e5f);
 		floor.AddComponent<FloorSensorBehavior>();
 
-		GameObject board = Make("backboard", null, 0f, 4.5f, 11f);
-		board.AddComponent<BoxCollider>().size = new Vector3(3f, 2f, 0.2f);
+		// Right behind the rim and reaching well below it, where a ball that passes beside the hoop
+		// comes down.
+		GameObject board = Make("backboard", null, 0f, 1.5f, 11f);
+		board.AddComponent<BoxCollider>().size = new Vector3(4f, 9f, 0.2f);
 		TagSensitiveSoundTrigger knock = board.AddComponent<TagSensitiveSoundTrigger>();
 		knock.tag_sensitivity = "Ball";
 		knock.sound_group = "backboard_hit";

@@ -1,5 +1,6 @@
 // Stand-in for the device information service (Dalrovik.Platform.Core): answers the keys the game
-// asks of this device (not an iPad); unknown keys answer false with the default value.
+// asks of this device (an iPad when the engine's device model begins with "iPad"); unknown keys
+// answer false with the default value.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,15 +9,18 @@ namespace Dalrovik.Platform.Core
 {
     public class InformationService : IInformationService
     {
-        private static readonly Dictionary<string, object> values = new Dictionary<string, object>
+        private static Dictionary<string, object> Values()
         {
-            { "hw.ios.is_ipad", false },
-        };
+            return new Dictionary<string, object>
+            {
+                { "hw.ios.is_ipad", UnityEngine.SystemInfo.deviceModel.StartsWith("iPad", StringComparison.Ordinal) },
+            };
+        }
 
         private static bool Get<T>(string key, out T rval)
         {
             object value;
-            if (key != null && values.TryGetValue(key, out value))
+            if (key != null && Values().TryGetValue(key, out value))
             {
                 rval = (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
                 return true;

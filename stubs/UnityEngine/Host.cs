@@ -1,11 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine): the host entry that does the player's part (frames,
-// scenes, prefabs, screen, touches and keys) for the example and the tests.
+// scenes, prefabs, screen, touches, keys and the app's going to the background) for the example and
+// the tests.
 using System;
 
 namespace UnityEngine
 {
 	public static class Host
 	{
+		static bool paused;
+
 		// Empties the world without calling any message; PlayerPrefs then read from prefsFile.
 		public static void Reset(string prefsFile = null)
 		{
@@ -14,6 +17,7 @@ namespace UnityEngine
 			Physics.Reset();
 			SetScreen(1080, 1920);
 			SystemInfo.model = null;
+			paused = false;
 			PlayerPrefs.Open(prefsFile);
 		}
 
@@ -26,10 +30,12 @@ namespace UnityEngine
 			return go;
 		}
 
-		public static void Frame() { World.Frame(); }
+		// In the background no frame runs.
+		public static void Frame() { if (!paused) World.Frame(); }
 
 		public static void Run(float seconds)
 		{
+			if (paused) return;
 			int end = World.frame + Math.Max(1, (int)Math.Ceiling(seconds * 60f - 1e-3f));
 			while (World.frame < end) World.Frame();
 		}
@@ -52,6 +58,13 @@ namespace UnityEngine
 		public static void Broadcast(string message, object arg = null)
 		{
 			foreach (MonoBehaviour b in World.Behaviours()) if (!b.destroyed) Messages.Call(b, message, arg);
+		}
+
+		// The app goes to the background (true) or comes back.
+		public static void Pause(bool pause)
+		{
+			paused = pause;
+			Broadcast("OnApplicationPause", pause);
 		}
 
 		public static void Send(GameObject target, string message, object arg = null) { target.SendMessage(message, arg); }

@@ -1,13 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine): rigid bodies moved each fixed step (gravity, forces,
 // frozen axes), box and sphere colliders, OnTriggerEnter / OnCollisionEnter when a moving body's
-// collider comes into another one (overlap test, no collision response), and Physics.Raycast.
+// collider comes into another one (overlap test; a moving ball bounces off solid colliders), and
+// Physics.Raycast. Every body's mass is 1.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Acceleration = 5 }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -20,22 +21,13 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1f;
 		public bool useGravity = true, isKinematic;
 		public RigidbodyConstraints constraints;
 		Vector3 dv, dw;
 
-		// Unity's meaning per fixed step: Force m*a, Acceleration a, Impulse m*dv, VelocityChange dv.
-		static Vector3 Change(Vector3 f, ForceMode mode, float mass)
-		{
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) f /= mass;
-			return mode == ForceMode.Force || mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f;
-		}
-
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) dv += Change(force, mode, mass); }
-
-		// The body's inertia is taken as its mass.
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) dw += Change(torque, mode, mass); }
+		// With a mass (and inertia) of 1, a force and an acceleration change the speed alike.
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) dv += force * Time.fixedDeltaTime; }
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) dw += torque * Time.fixedDeltaTime; }
 
 		static Vector3 Free(Vector3 v, RigidbodyConstraints c, int first)
 		{
@@ -71,7 +63,7 @@ namespace UnityEngine
 			s = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
 			BoxCollider box = this as BoxCollider;
 			SphereCollider sphere = this as SphereCollider;
-			c = transform.TransformPoint(box != null ? box.center : sphere.center);
+			c = transform.position;
 			q = transform.rotation;
 			h = box != null ? Vector3.Scale(box.size, s) * 0.5f : Vector3.zero;
 			r = box != null ? 0f : sphere.radius * Math.Max(s.x, Math.Max(s.y, s.z));
@@ -82,12 +74,11 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		public Vector3 size = Vector3.one;
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 	}
 
@@ -96,16 +87,12 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
@@ -156,9 +143,35 @@ namespace UnityEngine
 			}
 			else
 			{
+				Bounce(mine, other);
 				Send(other.gameObject, "OnCollisionEnter", new Collision { gameObject = mine.gameObject, collider = mine });
 				Send(mine.gameObject, "OnCollisionEnter", new Collision { gameObject = other.gameObject, collider = other });
 			}
+		}
+
+		// The moving ball's speed into the surface is turned back out of it, as a bouncy ball's is.
+		static void Bounce(Collider mine, Collider other)
+		{
+			if (!(mine is SphereCollider)) return;
+			Vector3 n = Away(mine, other).normalized;
+			float into = Vector3.Dot(mine.attachedRigidbody.velocity, n);
+			if (into < 0f) mine.attachedRigidbody.velocity -= 2f * into * n;
+		}
+
+		// From the other collider's nearest point to the sphere's centre; from inside a box, out
+		// through its nearest face.
+		static Vector3 Away(Collider s, Collider other)
+		{
+			if (other is SphereCollider) return s.c - other.c;
+			Vector3 p = Quaternion.Inverse(other.q) * (s.c - other.c), d = p;
+			int face = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				d[i] = p[i] - Mathf.Clamp(p[i], -other.h[i], other.h[i]);
+				if (other.h[i] - Math.Abs(p[i]) < other.h[face] - Math.Abs(p[face])) face = i;
+			}
+			if (d == Vector3.zero) d[face] = p[face] < 0f ? -1f : 1f;
+			return other.q * d;
 		}
 
 		static void Send(GameObject go, string message, object arg)
@@ -204,7 +217,7 @@ namespace UnityEngine
 				float t = Enter(c, origin, d);
 				if (t < 0f || t > best) continue;
 				best = t;
-				hitInfo = new RaycastHit { point = origin + d * t, distance = t, collider = c };
+				hitInfo = new RaycastHit { collider = c };
 			}
 			return hitInfo.collider != null;
 		}

@@ -8,12 +8,6 @@ using Xunit;
 // The first commit's behaviours and libraries run on the engine stand-in's frames, scenes and physics.
 public class EngineTests
 {
-	public class TriggerLog : MonoBehaviour
-	{
-		public List<string> hits = new List<string>();
-		void OnTriggerEnter(Collider other) { hits.Add(other.name); }
-	}
-
 	static GameObject Ball(Vector3 at)
 	{
 		GameObject ball = new GameObject("ball", typeof(Rigidbody), typeof(SphereCollider), typeof(BallBehavior));
@@ -126,31 +120,5 @@ public class EngineTests
 		Assert.True(doomed == null && child == null && GameObject.Find("doomed") == null);
 		Assert.True(doomedRoutine.Done); // Coroutines.OnDestroy killed it
 		Assert.False(keptRoutine.Done);
-	}
-
-	[Fact]
-	public void ShotBallHitsTheHoopThenEntersTheFloorTriggerOnce()
-	{
-		Host.Reset();
-		GameObject hoop = new GameObject("hoop", typeof(BoxCollider));
-		hoop.tag = "Hoop";
-		hoop.transform.position = new Vector3(0f, -1.5f, 0f);
-		hoop.transform.localScale = new Vector3(10f, 0.2f, 10f);
-		GameObject floor = new GameObject("floor", typeof(BoxCollider), typeof(TriggerLog));
-		floor.GetComponent<BoxCollider>().isTrigger = true;
-		floor.transform.position = new Vector3(0f, -4f, 0f);
-		floor.transform.localScale = new Vector3(10f, 1f, 10f);
-		GameObject ball = Ball(Vector3.zero);
-		ball.rigidbody.velocity = new Vector3(0f, 2f, 1f);
-		ball.GetComponent<BallBehavior>().setWind(0.2f);
-		Host.Run(0.5f);
-		Assert.Equal(RigidbodyConstraints.None, ball.rigidbody.constraints);
-		Host.Run(0.5f);
-		Assert.Equal(RigidbodyConstraints.FreezePositionZ, ball.rigidbody.constraints);
-		float z = ball.transform.position.z;
-		Host.Run(1f);
-		Assert.Equal(new List<string> { "ball" }, floor.GetComponent<TriggerLog>().hits);
-		Assert.True(ball.transform.position.x > 0f && ball.transform.position.y < -3f);
-		Assert.Equal(z, ball.transform.position.z);
 	}
 }

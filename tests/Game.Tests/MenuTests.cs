@@ -15,16 +15,6 @@ public class MenuTests
 	[DllImport("libc")] static extern int dup2(int fd, int to);
 	[DllImport("libc")] static extern int close(int fd);
 
-	// A device that says it is a tablet.
-	class Tablet : IInformationService
-	{
-		public bool Query(string key, out bool rval) { rval = key == "hw.ios.is_ipad"; return rval; }
-		public bool Query(string key, out int rval) { rval = 0; return false; }
-		public bool Query(string key, out string rval) { rval = null; return false; }
-		public bool Query(string key, out float rval) { rval = 0; return false; }
-		public bool Query(string key, out double rval) { rval = 0; return false; }
-	}
-
 	static Session Menu()
 	{
 		var s = new Session();
@@ -68,18 +58,16 @@ public class MenuTests
 		Assert.False(Relay.m_challenge_badge.activeSelf);
 
 		// On a tablet, with challenges: only pending score challenges issued by others count.
-		ServiceRegistry.RegisterService<IInformationService>(new Tablet());
-		var gc = (GameCenterService)ServiceRegistry.GetService<IGameCenterService>();
-		gc.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Them, State = ChallengeState.Pending });
-		gc.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Me, State = ChallengeState.Pending });
-		gc.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Them, State = ChallengeState.Completed });
+		Host.SetDeviceModel("iPad3,4");
+		s.Challenged();
 		s.Play("Game-Easy");
+		Assert.Equal(1024, Object.FindObjectOfType<UIRoot>().maximumHeight);
 		s.Run("send GameMenuRelay quitToMenu", "wait 3");
 		Assert.Equal("MenuScene", Application.loadedLevelName);
 		Assert.Equal(1024, Object.FindObjectOfType<UIRoot>().maximumHeight);
 		Assert.True(Relay.m_challenge_badge.activeSelf);
-		Assert.Equal("1", Relay.m_challenge_badge.GetComponentInChildren<UILabel>().text);
-		Assert.Equal(1, LifeCycleManager.challengeCount);
+		Assert.Equal("2", Relay.m_challenge_badge.GetComponentInChildren<UILabel>().text);
+		Assert.Equal(2, LifeCycleManager.challengeCount);
 	}
 
 	[Fact]

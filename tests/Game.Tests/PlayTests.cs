@@ -199,18 +199,22 @@ public class PlayTests
 		Assert.Equal(first, Ready());
 		Assert.Equal(Vector3.zero, first.transform.position);
 
-		// No shot touches anything while rising: the backboard is put in the ball's way.
-		Swipe(s, Wind() * Mathf.PI / 18f);
+		// A swipe a degree past the aim comes down on the rim. Its speed into the rim turns back out,
+		// upward; the bounce loses two thirds of its sideways speed and a fifth of its lift, depth
+		// freezes, and the wind no longer pushes.
+		SceneryTests.Probe[] rims = Array.ConvertAll(Object.FindObjectOfType<MeshNetBehavior>().rim_objects, o => o.AddComponent<SceneryTests.Probe>());
+		Swipe(s, (Wind() + Math.Sign(Wind()) * 0.1f) * Mathf.PI / 18f);
 		s.Run("wait 0.5");
 		Rigidbody r = first.rigidbody;
 		Vector3 v = r.velocity;
 		s.Run("wait 0.1");
 		Assert.True((r.velocity.x - v.x) * Wind() > 0f);
-		v = r.velocity;
-		GameObject.Find("backboard").transform.position = first.transform.position + new Vector3(0f, 1.4f, 0f);
-		s.Run("wait 0.02");
-		Assert.InRange(r.velocity.x, v.x / 3f - 0.1f, v.x / 3f + 0.1f);
-		Assert.InRange(r.velocity.y, 0.8f * v.y - 0.5f, 0.8f * v.y);
+		for (int i = 0; i < 300 && Array.TrueForAll(rims, p => p.velocity == Vector3.zero); i++) s.Run("wait 0.01");
+		Vector3 hit = Array.Find(rims, p => p.velocity != Vector3.zero).velocity;
+		Assert.True(hit.y > 0f);
+		Assert.Equal(hit.x / 3f, r.velocity.x, 4);
+		Assert.InRange(r.velocity.y, 0.8f * hit.y - 0.5f, 0.8f * hit.y);
+		Assert.Equal(RigidbodyConstraints.FreezePositionZ, r.constraints);
 		v = r.velocity;
 		s.Run("wait 0.2");
 		Assert.Equal(v.x, r.velocity.x);

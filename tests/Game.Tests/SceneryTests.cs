@@ -178,10 +178,11 @@ public class SceneryTests
 		}
 	}
 
-	class Probe : MonoBehaviour
+	// What the other body's speed was at the first contact (before this object's own handlers).
+	internal class Probe : MonoBehaviour
 	{
-		public float speed;
-		void OnCollisionEnter(Collision c) { speed = c.rigidbody.velocity.magnitude; }
+		public Vector3 velocity;
+		void OnCollisionEnter(Collision c) { if (velocity == Vector3.zero) velocity = c.rigidbody.velocity; }
 	}
 
 	[Fact]
@@ -204,16 +205,15 @@ public class SceneryTests
 		// The trail's particles follow the ball model's scale: 3.15 when ready, 1 after the shot.
 		ParticleSystem trail = Object.FindObjectOfType<ParticleScaler>().particleSystem;
 		Assert.Equal(0.315f, trail.startSize, 0.001f);
-		// The backboard put just above the hoop: the ball knocks on it on its way in.
-		GameObject board = GameObject.Find("backboard");
-		board.transform.position = GameObject.Find("hit_sensor").transform.position + new Vector3(0f, 1.3f, 0f);
-		Probe probe = board.AddComponent<Probe>();
-		string o = s.Shoot(true);
+		// A swipe 6 degrees past the aim passes beside the hoop and knocks on the backboard below it.
+		Probe probe = GameObject.Find("backboard").AddComponent<Probe>();
+		string o = s.Shoot(true, 0.1f);
 		Assert.Contains("[audio] play backboard_hit at 1.00", o);
-		Assert.Contains("[audio] play backboard_thud at " + Mathf.Pow(probe.speed / 25f, 2.5f).ToString("0.00", CultureInfo.InvariantCulture), o);
+		Assert.Contains("[audio] play backboard_thud at " + Mathf.Pow(probe.velocity.magnitude / 25f, 2.5f).ToString("0.00", CultureInfo.InvariantCulture), o);
 		Assert.Equal(0.1f, trail.startSize, 0.001f);
 
 		// The score effect draws with a private copy of its material, at queue 4001.
+		s.Shoot(true);
 		Renderer sparks = GameObject.Find("sparks").renderer;
 		Material prefab = Object.FindObjectOfType<HitSensorBehavior>().particle_effect.transform.FindChild("sparks").renderer.sharedMaterial;
 		Assert.Equal(4001, sparks.sharedMaterial.renderQueue);

@@ -11,20 +11,6 @@ using Xunit;
 
 public class StartTests
 {
-	/// <summary>
-	/// Runs frames until LifeCycleManager has made its services, then gives Game Center one pending
-	/// score challenge from another player, one of the player's own and one completed.
-	/// </summary>
-	static void Up(Session s)
-	{
-		ServiceRegistry.RegisterService<IGameCenterService>(null);
-		for (int i = 0; i < 300 && ServiceRegistry.GetService<IGameCenterService>() == null; i++) s.Run("wait 0.01");
-		var g = (GameCenterService)ServiceRegistry.GetService<IGameCenterService>();
-		g.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Them, State = ChallengeState.Pending });
-		g.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Me, State = ChallengeState.Pending });
-		g.AddChallenge(new ScoreChallenge { Issuer = ChallengeIssuer.Them, State = ChallengeState.Completed });
-	}
-
 	/// <summary>Each part is printed, in this order.</summary>
 	static void InOrder(string o, params string[] parts)
 	{
@@ -65,7 +51,7 @@ public class StartTests
 		string p = Path.GetTempFileName();
 		var s = new Session(p);
 		Assert.False(new GoogleGameService().IsLoggedIn());
-		Up(s);
+		s.Challenged();
 		s.Run("wait 3");
 		string o = s.Output;
 		Assert.Equal("MenuScene", Application.loadedLevelName);
@@ -75,7 +61,7 @@ public class StartTests
 		Assert.Equal(1f, UserdataStorage.getMusicVolume());
 		Assert.Equal(1f, UserdataStorage.getSoundVolume());
 		Assert.DoesNotContain("interstitial", o);
-		Assert.Equal(1, LifeCycleManager.challengeCount);
+		Assert.Equal(2, LifeCycleManager.challengeCount);
 		Assert.True(new GoogleGameService().IsLoggedIn());
 
 		UserdataStorage.setMusicVolume(0.4f);
@@ -97,7 +83,7 @@ public class StartTests
 	public void PauseEndsSessionAndQueuesReminders()
 	{
 		var s = new Session();
-		Up(s);
+		s.Challenged();
 		s.Play("Game-Easy");
 		s.Shoot(true);
 		s.Shoot(false);
@@ -106,11 +92,11 @@ public class StartTests
 		Assert.DoesNotContain("SESSION_ENDED", s.Run("pause"));
 		LifeCycleManager.loginInProgress = false;
 
-		string o = s.Run("pause");
+		string o = s.Run("pause", "wait 5");
 		PauseFor(301);
 		o += s.Run("resume", "wait 0.1");
 		Assert.Single(o.Split('\n'), l => l.Contains("SESSION_ENDED"));
-		InOrder(o, "SESSION_ENDED SESSIONTIME=20 SESSION_GAMES=1", "reminders cancelled", "[notifications] badge 1", "[ads] interstitial start_interstitial");
+		InOrder(o, "SESSION_ENDED SESSIONTIME=20 SESSION_GAMES=1", "reminders cancelled", "[notifications] badge 2", "[ads] interstitial start_interstitial");
 		Assert.Equal(2, UserdataStorage.getSessionCount());
 		var n = (NotificationService)ServiceRegistry.GetService<INotificationService>();
 		Assert.Equal(new double[] { 1, 3, 7, 14 }, n.GetScheduledLocalNotifications().Select(x => Math.Round((x.FireDate - DateTime.Now).TotalDays)));
