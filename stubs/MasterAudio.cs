@@ -36,7 +36,7 @@ public static class MasterAudio
 	public static float GetBusVolume(string bus) { float v; return busVolumes.TryGetValue(bus, out v) ? v : 1f; }
 	public static bool IsBusMuted(string bus) { return mutedBuses.Contains(bus); }
 
-	public static float MasterVolumeLevel { get { return master; } set { master = value; } }
+	public static float MasterVolumeLevel { get { return master; } }
 
 	public static float PlaylistMasterVolume
 	{

@@ -3,7 +3,5 @@ namespace UnityTest
 {
 	public enum TestResultState
 	{
-		Success,
-		Failure
 	}
 }

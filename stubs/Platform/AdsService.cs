@@ -10,38 +10,24 @@ namespace Dalrovik.Platform.Ads
     {
         /// <summary>Tags of the banners on screen.</summary>
         public readonly HashSet<string> Banners = new HashSet<string>();
-        public bool Disabled { get; private set; }
 
         public ServiceResponse<AdsResponseCode> ShowInterstitial(string adTag, float timeout)
         {
             var h = new ServiceResponseHandle<AdsResponseCode>();
-            if (Disabled)
-            {
-                h.Fulfill(AdsResponseCode.ShowConditionsNotMeet);
-            }
-            else
-            {
-                Console.WriteLine("[ads] interstitial " + adTag + " shown and closed");
-                h.Fulfill(AdsResponseCode.Success);
-            }
+            Console.WriteLine("[ads] interstitial " + adTag + " shown and closed");
+            h.Fulfill(AdsResponseCode.Success);
             return h.ServiceResponse;
         }
 
         public void ShowBanners(string tag)
         {
-            if (!Disabled && Banners.Add(tag))
+            if (Banners.Add(tag))
             {
                 Console.WriteLine("[ads] banner " + tag + " shown");
             }
         }
 
-        public void RefreshBanners(string tag)
-        {
-            if (Banners.Contains(tag))
-            {
-                Console.WriteLine("[ads] banner " + tag + " refreshed");
-            }
-        }
+        public void RefreshBanners(string tag) { }
 
         public void HideBanners(string tag)
         {
@@ -59,11 +45,6 @@ namespace Dalrovik.Platform.Ads
             }
         }
 
-        public void DisableAds()
-        {
-            HideAllBanners();
-            Disabled = true;
-            Console.WriteLine("[ads] disabled");
-        }
+        public void DisableAds() { }
     }
 }

@@ -1,19 +1,14 @@
 // Stand-in for the device's analytics SDK (Dalrovik.Platform.Analytics): prints each session and
-// event with its attributes and keeps what was sent.
+// event with its attributes.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace Dalrovik.Platform.Analytics
 {
     public class AnalyticsService : IAnalyticsService
     {
-        /// <summary>Each line printed, in the order sent.</summary>
-        public readonly List<string> Sent = new List<string>();
-
         private void Record(string line)
         {
-            Sent.Add(line);
             Console.WriteLine("[analytics] " + line);
         }
 

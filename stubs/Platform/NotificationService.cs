@@ -1,6 +1,6 @@
 // Stand-in for the device's notification service (Dalrovik.Platform.Notification): registration
-// succeeds, reminders are kept with their fire date and cancelled, the badge count is kept; nothing
-// is ever received and there is no push service.
+// succeeds, reminders set to fire in a time span are kept with their fire date and cancelled all at
+// once, the badge count is kept; nothing is ever received and there is no push service.
 using System;
 using System.Collections.Generic;
 using Dalrovik.Platform.Core;
@@ -47,20 +47,11 @@ namespace Dalrovik.Platform.Notification
             return Schedule(DateTime.Now + time, "in " + time, notificationDescription);
         }
 
-        public bool ScheduleLocalNotificationAt(DateTime time, LocalNotificationDescription notificationDescription)
-        {
-            return Schedule(time, "at " + time.ToString("yyyy-MM-dd HH:mm"), notificationDescription);
-        }
+        public bool ScheduleLocalNotificationAt(DateTime time, LocalNotificationDescription notificationDescription) { return false; }
 
         public List<Notification> GetScheduledLocalNotifications() { return new List<Notification>(scheduled); }
 
-        public void CancelScheduledLocalNotification(Notification notification)
-        {
-            if (scheduled.Remove(notification))
-            {
-                Console.WriteLine("[notifications] reminder cancelled: " + notification.Message);
-            }
-        }
+        public void CancelScheduledLocalNotification(Notification notification) { }
 
         public void CancelScheduledLocalNotifications()
         {

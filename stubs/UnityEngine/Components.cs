@@ -55,7 +55,7 @@ namespace UnityEngine
 	{
 		public string name;
 		public AnimationClip clip;
-		public float time, speed = 1f;
+		public float time;
 		public bool enabled;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 	}
@@ -86,7 +86,7 @@ namespace UnityEngine
 			if (!enabled) return;
 			foreach (AnimationState s in states.Where(s => s.enabled))
 			{
-				s.time += dt * s.speed;
+				s.time += dt;
 				if (s.time >= s.length) { s.enabled = false; s.time = 0f; }
 			}
 		}
@@ -98,25 +98,21 @@ namespace UnityEngine
 		public void SetTrigger(string name) { triggers.Add(name); }
 	}
 
-	// Emits emissionRate particles a second from its position along its +Z while playing (from the
-	// first frame when playOnAwake); each lives startLifetime seconds, moving at its velocity.
+	// Emits emissionRate particles a second from its position along its +Z from its first frame; each
+	// lives startLifetime seconds, moving at its velocity.
 	public class ParticleSystem : Component
 	{
 		public struct Particle
 		{
 			public Vector3 position, velocity;
-			public float lifetime, startLifetime, size;
+			public float lifetime;
 		}
 
 		public float startSize = 1f, startSpeed = 5f, startLifetime = 5f, emissionRate = 10f;
-		public int maxParticles = 1000;
-		public bool playOnAwake = true;
-		bool awake, playing;
 		float owed;
 		List<Particle> live = new List<Particle>();
 
-		public bool isPlaying { get { return playing; } }
-		public void Play() { awake = playing = true; }
+		public void Play() { }
 
 		public int GetParticles(Particle[] particles)
 		{
@@ -129,7 +125,6 @@ namespace UnityEngine
 
 		internal override void Tick(float dt)
 		{
-			if (!awake) { awake = true; playing = playOnAwake; }
 			for (int i = 0; i < live.Count; i++)
 			{
 				Particle p = live[i];
@@ -138,15 +133,15 @@ namespace UnityEngine
 				live[i] = p;
 			}
 			live.RemoveAll(p => p.lifetime <= 0f);
-			owed += playing ? emissionRate * dt : 0f;
+			owed += emissionRate * dt;
 			Emit((int)owed);
 			owed -= (int)owed;
 		}
 
 		public void Emit(int count)
 		{
-			for (int i = 0; i < count && live.Count < maxParticles; i++)
-				live.Add(new Particle { position = transform.position, velocity = transform.rotation * Vector3.forward * startSpeed, lifetime = startLifetime, startLifetime = startLifetime, size = startSize });
+			for (int i = 0; i < count; i++)
+				live.Add(new Particle { position = transform.position, velocity = transform.rotation * Vector3.forward * startSpeed, lifetime = startLifetime });
 		}
 	}
 
@@ -162,7 +157,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh m;
-		public Mesh mesh { get { return m ?? (m = new Mesh()); } set { m = value; } }
+		public Mesh mesh { get { return m ?? (m = new Mesh()); } }
 	}
 
 	public class Renderer : Component
@@ -205,7 +200,7 @@ namespace UnityEngine
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { get { return GetColor("_Color"); } }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 	}

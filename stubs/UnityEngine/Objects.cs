@@ -56,8 +56,6 @@ namespace UnityEngine
 		internal object Copy() { return MemberwiseClone(); }
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
@@ -76,7 +74,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { selfActive = value; }
@@ -124,11 +121,11 @@ namespace UnityEngine
 		}
 
 		// Calls the method on every MonoBehaviour of this object (Unity's message call).
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null)
 		{
 			bool received = false;
 			foreach (MonoBehaviour b in GetComponents<MonoBehaviour>()) received |= Messages.Call(b, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
+			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -153,16 +150,12 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() where T : Component { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
 
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public Animation animation { get { return go.animation; } }
 		public ParticleSystem particleSystem { get { return go.particleSystem; } }

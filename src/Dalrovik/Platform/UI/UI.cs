@@ -10,7 +10,6 @@ namespace Dalrovik.Platform.UI
         Invalid = -1,
         Success = 0,
         ServiceNotInitialized = 1,
-        InternalError = 2,
         Cancelled = 3,
     }
 
