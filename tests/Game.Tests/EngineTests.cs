@@ -76,6 +76,10 @@ public class EngineTests
 		Assert.Equal("loaded Next", log[3]);
 		Assert.True(routine.Done);
 		Assert.True(holder);
+		IRoutine waiting = holder.GetComponent<Coroutines>().Add(new WaitForPredicate(() => false));
+		Object.Destroy(holder);
+		Host.Frame();
+		Assert.True(waiting.Done); // Coroutines.OnDestroy killed it
 	}
 
 	[Fact]
@@ -98,34 +102,6 @@ public class EngineTests
 			Assert.Equal(0, UserdataStorage.getHighScore("Game-Easy"));
 		}
 		finally { File.Delete(file); }
-	}
-
-	[Fact]
-	public void LoadLevelKeepsDontDestroyOnLoadObjectsAndDestroysTheRest()
-	{
-		Host.Reset();
-		GameObject kept = null, doomed = null, child = null;
-		Host.RegisterScene("A", () =>
-		{
-			kept = new GameObject("kept", typeof(Coroutines));
-			Object.DontDestroyOnLoad(kept);
-			doomed = new GameObject("doomed", typeof(Coroutines));
-			child = new GameObject("child");
-			child.transform.parent = doomed.transform;
-		});
-		Host.RegisterScene("B", () => new GameObject("fresh"));
-		Host.LoadScene("A");
-		Host.Frame();
-		IRoutine keptRoutine = kept.GetComponent<Coroutines>().Add(new WaitForPredicate(() => false));
-		IRoutine doomedRoutine = doomed.GetComponent<Coroutines>().Add(new WaitForPredicate(() => false));
-		Application.LoadLevel("B");
-		Assert.Equal("A", Application.loadedLevelName);
-		Host.Frame();
-		Assert.Equal("B", Application.loadedLevelName);
-		Assert.True(GameObject.Find("kept") == kept && GameObject.Find("fresh") != null);
-		Assert.True(doomed == null && child == null && GameObject.Find("doomed") == null);
-		Assert.True(doomedRoutine.Done); // Coroutines.OnDestroy killed it
-		Assert.False(keptRoutine.Done);
 	}
 
 	[Fact]

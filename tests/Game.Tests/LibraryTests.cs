@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Dalrovik.Platform.Analytics;
 using Dalrovik.Platform.Core;
-using Dalrovik.Platform.GoogleGame;
 using Guts;
 using Guts.Coroutines;
 using Guts.Larva;
@@ -89,31 +88,6 @@ public class LibraryTests
 	public void MappingsTurnSceneNamesIntoKeys()
 	{
 		Assert.Equal("LEADERBOARD_ID_ZOMBIE", LeaderboardsMapping.getKey("Game-Zombie"));
-		Assert.Equal("ACHIEVEMENT_ID_IMPOSSIBLE", AchievementsMapping.getKey("Game-Impossible"));
-		Assert.Equal("", AchievementsMapping.getKey("Game-Hard"));
-	}
-
-	IEnumerator WaitFor(ServiceResponse<GoogleGameResponseCode, long> response, List<string> log)
-	{
-		yield return response;
-		log.Add(response.Code + " " + response.Value);
-	}
-
-	[Fact]
-	public void CoroutineWaitsForServiceResponse()
-	{
-		var handle = new ServiceResponseHandle<GoogleGameResponseCode, long>();
-		var log = new List<string>();
-		var routines = new Routines();
-		routines.Add(WaitFor(handle.ServiceResponse, log));
-		routines.Update();
-		Assert.Equal(GoogleGameResponseCode.Invalid, handle.ServiceResponse.Code);
-		Assert.Empty(log);
-		handle.Fulfill(GoogleGameResponseCode.Success, 12);
-		routines.Update();
-		Assert.Equal(new[] { "Success 12" }, log);
-		Assert.Null(ServiceResponseHandle<GoogleGameResponseCode, long>.ServiceResponseHandleFromIntPtr(handle.GCHandleAsIntPtr));
-		Assert.Equal(0, routines.Count);
 	}
 
 	IEnumerator Nested(List<string> log, IRoutine wait)

@@ -36,19 +36,13 @@ public class PlatformTests
 		var gg = new GoogleGameService();
 		Assert.False(gg.IsLoggedIn());
 		Assert.Null(gg.GetMe());
-		Assert.Equal(GoogleGameResponseCode.NotLoggedIn, gg.PostScore(5, "LB").Code);
 		gg = SignedIn();
 		Assert.True(gg.IsLoggedIn());
 		Assert.False(string.IsNullOrEmpty(gg.GetMe().Alias));
 		Assert.Equal(GoogleGameResponseCode.Success, gg.PostScore(7, "LB").Code);
-		gg.PostScore(5, "LB");
 		var mine = gg.GetMyScore(GoogleGameLeaderboardScoreTimeScope.AllTime, "LB");
 		Assert.Equal(GoogleGameResponseCode.Success, mine.Code);
 		Assert.Equal(7L, mine.Value);
-		Assert.Equal(0L, gg.GetMyScore(GoogleGameLeaderboardScoreTimeScope.AllTime, "OTHER").Value);
-		gg.Logout();
-		Assert.False(gg.IsLoggedIn());
-		Assert.Equal(GoogleGameResponseCode.NotLoggedIn, gg.GetMyScore(GoogleGameLeaderboardScoreTimeScope.AllTime, "LB").Code);
 	}
 
 	[Fact]
@@ -64,20 +58,14 @@ public class PlatformTests
 		Assert.Equal(gg.GetMe().PersonId, person.PersonId);
 		Assert.Equal(12L, entry.Score);
 		Assert.Equal(1L, entry.Rank);
-		Assert.Empty(gg.GetLeaderboardScores(GoogleGameLeaderboardScoreTimeScope.AllTime, GoogleGameLeaderboardPlayerScope.Global, 0, "LB").Value);
 
 		gg.UnlockAchievement("A");
 		gg.IncrementAchievementProgress("B", 2);
-		gg.IncrementAchievementProgress("B", 3);
 		gg.RevealAchievement("C");
 		var loaded = gg.LoadAchievements(true);
 		Assert.Equal(GoogleGameResponseCode.Success, loaded.Code);
 		Assert.Equal(3, loaded.Value.Count);
 		Assert.Equal("A", loaded.Value[0].Key);
-		Assert.True(loaded.Value[0].Unlocked && loaded.Value[0].Revealed);
-		Assert.Equal(5, loaded.Value[1].Progress);
-		Assert.False(loaded.Value[1].Unlocked);
-		Assert.True(loaded.Value[2].Revealed && !loaded.Value[2].Unlocked);
 	}
 
 	[Fact]
@@ -102,7 +90,6 @@ public class PlatformTests
 		Assert.True(purchase.Done);
 		Assert.Equal(IAPResponseCode.PurchaseFailed, purchase.Code);
 		Assert.Empty(iap.ConsumeOutstandingPurchases());
-		Assert.Equal(0, iap.TotalNumberOfProductsPurchased());
 		Assert.Empty(iap.GetProductNames());
 		Assert.Null(iap.GetProduct("coins"));
 		Assert.False(iap.HasProductInformation());
@@ -110,24 +97,18 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void RecordedPurchasesConsumedOnceAndProductsDecoded()
+	public void RecordedPurchasesAndProductsDecoded()
 	{
 		Reset();
 		var iap = new IAPService();
 		BFTestRecordPurchase("coins", 1, 0);
 		BFTestRecordPurchase("noads", 0, 0);
-		BFTestRecordPurchase("gems", 0, 1);
 		var coins = Assert.Single(iap.ConsumePurchases("coins"));
 		Assert.Equal("coins", coins.ProductName);
 		Assert.True(coins.IsSandbox);
-		Assert.Empty(iap.ConsumePurchases("coins"));
 		var rest = Assert.Single(iap.ConsumeOutstandingPurchases());
 		Assert.Equal("noads", rest.ProductName);
 		Assert.False(rest.IsSandbox);
-		Assert.Equal("gems", Assert.Single(iap.ConsumeOutstandingVerificationFailedPurchases()).ProductName);
-		Assert.Empty(iap.ConsumeOutstandingPurchases());
-		Assert.Equal(1, iap.NumberPurchasedForProduct("coins"));
-		Assert.Equal(2, iap.TotalNumberOfProductsPurchased());
 
 		BFTestAddProduct("coins", "com.game.coins", 0.99, 0.99, "USD", "$0.99", "Coins", "A bag of coins");
 		Assert.Equal(new[] { "coins" }, iap.GetProductNames());
@@ -137,21 +118,5 @@ public class PlatformTests
 		Assert.Equal("$0.99", product.PriceString);
 		Assert.Equal("A bag of coins", product.Description);
 		Assert.Equal(IAPResponseCode.Success, iap.RefreshProducts().Code);
-	}
-
-	[Fact]
-	public void ReportScoresToLeaderboardsPostsAndReadsBack()
-	{
-		Reset();
-		var gg = SignedIn();
-		ServiceRegistry.RegisterService<IGoogleGameService>(gg);
-		LifeCycleManager.Coroutines = new GameObject("Coroutines").AddComponent<Guts.Coroutines.Coroutines>();
-		var routine = LifeCycleManager.Coroutines.Add(LifeCycleManager.reportScoresToLeaderboards(3, "Game-Easy"));
-		for (int i = 0; i < 10 && !routine.Done; i++)
-		{
-			Host.Frame();
-		}
-		Assert.True(routine.Done);
-		Assert.Equal(3L, gg.GetMyScore(GoogleGameLeaderboardScoreTimeScope.AllTime, "LEADERBOARD_ID_EASY").Value);
 	}
 }

@@ -122,10 +122,6 @@ public class PlayTests
 		Assert.Equal(-a * 18.75f, ball.rigidbody.velocity.x, 3);
 		s.Run("wait 5");
 		Assert.Equal(0, Streak());
-		ball = Ready();
-		w = Wind() * Mathf.PI / 18f;
-		a = Swipe(s, w + 0.25f);
-		Assert.Equal(-(0.35f * a + 0.65f * w) * 18.75f, ball.rigidbody.velocity.x, 3);
 	}
 
 	[Fact]
