@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
 		public override bool Equals(object o) { return o is Vector2 && ((Vector2)o).x == x && ((Vector2)o).y == y; }
@@ -159,8 +158,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static int seedValue = Environment.TickCount;
-		static System.Random rng = new System.Random(seedValue);
+		static System.Random rng = new System.Random(Environment.TickCount);
 
 		public static int seed
 		{
