@@ -14,9 +14,9 @@ public class SplashManagerBehavior : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        // Starts loading the menu in the background but holds activation until the splash time has
-        // passed.
-        mLoad = Application.LoadLevelAsync("MenuScene");
+        // Starts loading the Startup scene in the background but holds activation until the splash
+        // time has passed.
+        mLoad = Application.LoadLevelAsync("Startup");
         mLoad.allowSceneActivation = false;
 
         // Height divided by width picks a splash image. Below 1.417 counts as tablet-shaped (4:3
@@ -45,8 +45,7 @@ public class SplashManagerBehavior : MonoBehaviour {
 
     void goToStartup()
     {
-        // Requests the Startup scene first, then releases the held MenuScene activation.
-        Application.LoadLevel("Startup");
+        // Releases the held Startup activation; Startup then loads the menu.
         mLoad.allowSceneActivation = true;
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get { return World.level; } }
 
-		// The load happens at the end of the frame.
+		// The load happens at the end of the frame, once the async loads asked for before it are done.
 		public static void LoadLevel(string name) { World.levelRequest = name; }
 
 		// Loads at a frame's end once allowSceneActivation is true (one load per frame).

@@ -95,11 +95,13 @@ namespace UnityEngine
 			var gone = destroys.Where(d => d.Key <= now + Eps).ToList();
 			destroys.RemoveAll(d => d.Key <= now + Eps);
 			foreach (var d in gone) DestroyNow(d.Value);
-			AsyncOperation op = loads.FirstOrDefault(o => o.allowSceneActivation);
-			if (levelRequest != null || op != null)
+			// An async load asked for earlier goes first; a load asked for meanwhile waits behind it
+			// while its activation is held.
+			AsyncOperation op = loads.FirstOrDefault();
+			if (op == null ? levelRequest != null : op.allowSceneActivation)
 			{
-				string name = levelRequest ?? op.scene;
-				levelRequest = null;
+				string name = op == null ? levelRequest : op.scene;
+				if (name == levelRequest) levelRequest = null;
 				Load(name);
 			}
 			Input.EndFrame();

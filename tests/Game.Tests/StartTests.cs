@@ -39,7 +39,9 @@ public class StartTests
 			s.Run("wait 1.9");
 			Assert.Equal(c.Item3, GameObject.Find("splash").GetComponent<UITexture>().mainTexture.name);
 			Assert.Equal("Splash", Application.loadedLevelName);
-			s.Run("wait 0.5");
+			// Startup comes first: the menu starts once its services are up.
+			string o = s.Run("wait 0.5");
+			Assert.InRange(o.IndexOf("[analytics] session started"), 0, o.IndexOf("[audio] playlist Menu"));
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<LifeCycleManager>());
 			Assert.Equal("MenuScene", Application.loadedLevelName);
 		}
