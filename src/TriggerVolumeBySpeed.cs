@@ -7,9 +7,8 @@ public class TriggerVolumeBySpeed : MonoBehaviour {
 
     void OnCollisionEnter( Collision col )
     {
-        // col.rigidbody is the other body; a contact with an object that has no rigidbody fails
-        // here.
-        float speed = col.rigidbody.velocity.magnitude;
+        // The speed the two objects meet at, whether or not the other one has a rigidbody.
+        float speed = col.relativeVelocity.magnitude;
         
         // Volume rises with the 2.5th power of speed and is capped at 1 at peak_volume_speed. Half
         // the peak speed gives about 0.18.

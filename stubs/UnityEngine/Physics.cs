@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): rigid bodies moved each fixed step (gravity, forces,
 // frozen axes), box and sphere colliders, OnTriggerEnter / OnCollisionEnter when a moving body's
-// collider comes into another one (overlap test; a moving ball bounces off solid colliders), and
-// Physics.Raycast. Every body's mass is 1.
+// collider comes into another one (overlap test; a moving ball bounces off solid colliders; the
+// contact gives the speed they met at), and Physics.Raycast. Every body's mass is 1.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,6 +87,7 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public struct RaycastHit
@@ -143,9 +144,10 @@ namespace UnityEngine
 			}
 			else
 			{
+				Vector3 v = mine.attachedRigidbody.velocity - (other.attachedRigidbody ? other.attachedRigidbody.velocity : Vector3.zero);
 				Bounce(mine, other);
-				Send(other.gameObject, "OnCollisionEnter", new Collision { gameObject = mine.gameObject, collider = mine });
-				Send(mine.gameObject, "OnCollisionEnter", new Collision { gameObject = other.gameObject, collider = other });
+				Send(other.gameObject, "OnCollisionEnter", new Collision { gameObject = mine.gameObject, collider = mine, relativeVelocity = v });
+				Send(mine.gameObject, "OnCollisionEnter", new Collision { gameObject = other.gameObject, collider = other, relativeVelocity = v });
 			}
 		}
 

@@ -206,10 +206,16 @@ public class SceneryTests
 		ParticleSystem trail = Object.FindObjectOfType<ParticleScaler>().particleSystem;
 		Assert.Equal(0.315f, trail.startSize, 0.001f);
 		// A swipe 6 degrees past the aim passes beside the hoop and knocks on the backboard below it.
+		// A ball that sounds its own knocks meets the board, which has no rigidbody, at the same speed.
 		Probe probe = GameObject.Find("backboard").AddComponent<Probe>();
+		TriggerVolumeBySpeed own = Array.Find(Object.FindObjectsOfType<BallBehavior>(), b => b.tag == "ReadyBall").gameObject.AddComponent<TriggerVolumeBySpeed>();
+		own.SoundGroup = "ball_thud";
+		own.peak_volume_speed = 25f;
 		string o = s.Shoot(true, 0.1f);
+		string thud = Mathf.Pow(probe.velocity.magnitude / 25f, 2.5f).ToString("0.00", CultureInfo.InvariantCulture);
 		Assert.Contains("[audio] play backboard_hit at 1.00", o);
-		Assert.Contains("[audio] play backboard_thud at " + Mathf.Pow(probe.velocity.magnitude / 25f, 2.5f).ToString("0.00", CultureInfo.InvariantCulture), o);
+		Assert.Contains("[audio] play backboard_thud at " + thud, o);
+		Assert.Contains("[audio] play ball_thud at " + thud, o);
 		Assert.Equal(0.1f, trail.startSize, 0.001f);
 
 		// The score effect draws with a private copy of its material, at queue 4001.
