@@ -208,11 +208,11 @@ public class LifeCycleManager : MonoBehaviour
 		ResumeAudio ();		
 	}
 
-	void OnApplicationPause ()
+	void OnApplicationPause (bool paused)
 	{
 		// Only the first pause per session counts, and none count during sign-in; the flag is
 		// cleared in Update after resuming.
-		if (loginInProgress == false && sessionPaused == false) {
+		if (paused && loginInProgress == false && sessionPaused == false) {
 			/*
 		     * Analytics reporting. 
 		     */ 
