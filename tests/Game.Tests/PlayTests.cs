@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 // example host's game scenes.
 public class PlayTests
 {
-	static GameObject Ready() { return Array.Find(Object.FindObjectsOfType<BallBehavior>(), b => b.tag == "ReadyBall")?.gameObject; }
+	internal static GameObject Ready() { return Array.Find(Object.FindObjectsOfType<BallBehavior>(), b => b.tag == "ReadyBall")?.gameObject; }
 
 	// The wind as the net's cloth is pushed by it (7 x wind).
 	static float Wind() { return Object.FindObjectOfType<InteractiveCloth>().externalAcceleration.x / 7f; }

@@ -208,7 +208,7 @@ public class SceneryTests
 		// A swipe 6 degrees past the aim passes beside the hoop and knocks on the backboard below it.
 		// A ball that sounds its own knocks meets the board, which has no rigidbody, at the same speed.
 		Probe probe = GameObject.Find("backboard").AddComponent<Probe>();
-		TriggerVolumeBySpeed own = Array.Find(Object.FindObjectsOfType<BallBehavior>(), b => b.tag == "ReadyBall").gameObject.AddComponent<TriggerVolumeBySpeed>();
+		TriggerVolumeBySpeed own = PlayTests.Ready().AddComponent<TriggerVolumeBySpeed>();
 		own.SoundGroup = "ball_thud";
 		own.peak_volume_speed = 25f;
 		string o = s.Shoot(true, 0.1f);
