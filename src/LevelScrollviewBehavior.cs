@@ -31,7 +31,7 @@ public class LevelScrollviewBehavior : MonoBehaviour
 	{
 		// Each level lies five steps away, so five steps of this size move the view by one level,
 		// about 321 units.
-		float move_step = 64.199997f;
+		float move_step = 64.2f;
 		float time_between_steps = 0.01f;
 		int steps_per_level = 5;
 	
