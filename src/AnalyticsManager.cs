@@ -99,7 +99,7 @@ public class AnalyticsManager
 	{
 		// bucketSize is cast to int for the multiply, so a fractional size such as 2.5 would step
 		// by 2 while dividing by 2.5.
-		int bucketed = Mathf.FloorToInt((float)rawScore / bucketSize) * (int)bucketSize;
+		int bucketed = Mathf.FloorToInt(rawScore / bucketSize) * (int)bucketSize;
 		bucketed = Mathf.Clamp(bucketed, minBucket, maxBucket);
 		return bucketed;
 	}

@@ -180,8 +180,7 @@ public class GameManagerBehavior : MonoBehaviour {
         {
             new_ball.transform.rotation = Quaternion.identity;
             new_ball.GetComponentInChildren<TweenScale>().enabled = false;
-            Vector3 temp_scale = new Vector3(3.15f, 3.15f, 2.0f);
-            new_ball.transform.FindChild("ball_easy").transform.localScale = temp_scale;
+            new_ball.transform.FindChild("ball_easy").transform.localScale = new Vector3(3.15f, 3.15f, 2.0f);
         }
         
 

@@ -347,8 +347,7 @@ public class LifeCycleManager : MonoBehaviour
 			ServiceResponse<Dalrovik.Platform.GoogleGame.GoogleGameResponseCode, long> get_response = google_gameService.GetMyScore(Dalrovik.Platform.GoogleGame.GoogleGameLeaderboardScoreTimeScope.AllTime, idiotic_google_leaderboard_key);
 			yield return get_response;
 
-            long long_score = (long)score;
-            ServiceResponse<Dalrovik.Platform.GoogleGame.GoogleGameResponseCode> post_score_response = google_gameService.PostScore(long_score, idiotic_google_leaderboard_key);
+            ServiceResponse<Dalrovik.Platform.GoogleGame.GoogleGameResponseCode> post_score_response = google_gameService.PostScore(score, idiotic_google_leaderboard_key);
             yield return post_score_response;
 			bool logged_in = google_gameService.IsLoggedIn();
         }

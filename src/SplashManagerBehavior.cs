@@ -22,7 +22,7 @@ public class SplashManagerBehavior : MonoBehaviour {
         // Height divided by width picks a splash image. Below 1.417 counts as tablet-shaped (4:3
         // is 1.333). Below 1.638 counts as a short phone (3:2 is 1.5). Anything else is tall (16:9
         // is 1.778).
-        float AsRat = (float)Screen.height / (float)Screen.width;
+        float AsRat = (float)Screen.height / Screen.width;
         Debug.Log("AsRat " + AsRat);
         if (AsRat < 1.417f)
         {

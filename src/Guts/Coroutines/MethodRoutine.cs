@@ -26,7 +26,7 @@ namespace Guts.Coroutines
 		{
 			killed = true;
 			// Propagates the kill to the current nested wait so it cannot keep running on its own.
-			if (yielded is IRoutine)
+			if (yielded != null)
 			{
 				yielded.Kill();
 			}

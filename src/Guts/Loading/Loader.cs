@@ -163,7 +163,7 @@ namespace Guts.Loading
 			where T : MonoBehaviour
 		{
 			// Null game object yields null with no initialization.
-			T component = go == null ? null : go.AddComponent<T>() as T;
+			T component = go == null ? null : go.AddComponent<T>();
 			
 			if (component != null)
 			{
