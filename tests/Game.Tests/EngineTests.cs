@@ -5,7 +5,7 @@ using Guts.Coroutines;
 using UnityEngine;
 using Xunit;
 
-// The first commit's behaviours and libraries run on the engine stand-in's frames, scenes and physics.
+// The game's behaviours and libraries run on the engine stand-in's frames, scenes and physics.
 public class EngineTests
 {
 	static GameObject Ball(Vector3 at)

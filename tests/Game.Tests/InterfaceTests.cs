@@ -2,7 +2,7 @@ using Guts.Coroutines;
 using UnityEngine;
 using Xunit;
 
-// The menu's interface code (issue 4) on the NGUI and MasterAudio stand-ins.
+// The menu's interface code on the NGUI and MasterAudio stand-ins.
 public class InterfaceTests
 {
 	static GameObject Node(string name, Transform parent)

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The menu's jobs (issue 6): menu start, choosing a level, options and credits, leaderboards,
+// The menu: menu start, choosing a level, options and credits, leaderboards,
 // achievements, rating, sharing and the privacy page, run from Splash by the example host.
 public class MenuTests
 {

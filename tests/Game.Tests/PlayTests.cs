@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 17-21: a level's start, the swipe shot, a make, a miss and the ball pool, played through the
+// A level's start, the swipe shot, a make, a miss and the ball pool, played through the
 // example host's game scenes.
 public class PlayTests
 {

@@ -7,7 +7,7 @@ using Xunit;
 using Dalrovik.Platform.GoogleGame;
 using Object = UnityEngine.Object;
 
-// Jobs 22-26: wind visuals, quit to menu, the hidden music button, the net mesh and the scenery.
+// Wind visuals, quit to menu, the hidden music button, the net mesh and the scenery.
 public class SceneryTests
 {
 	// The wind as a player reads it: the label's size, the arrow's side.
